@@ -265,6 +265,11 @@ namespace Unit1 {
         /// is indexed up to position 16, so shorter strings throw.
         /// </summary>
         internal void UpdateInterface(string mString) {
+            // The worker thread hands its updates to the form's thread and waits for them.
+            if (InvokeRequired) {
+                Invoke(new Action<string>(UpdateInterface), mString);
+                return;
+            }
             // Example: 37 percent arrives as the character with code 87, and 87 - 50 = 37.
             if (mString[0] != 'x') progressBar1.Value = PABCSystem.PABCSystem.Ord(mString[0]) - 50;
             if (mString[1] == '1') textBox1.Text = Unit1_implementation______.Unit1_implementation______.mMainPatch;
@@ -381,8 +386,8 @@ namespace Unit1 {
         }
         
         /// <summary>
-        /// Returns the last path segment in lower case, with one trailing backslash removed first.
-        /// Example: "C:\a\bcd" has its last backslash at 1-based position 5, so 8 - 5 = 3
+        /// Returns the last path segment in lower case, with one trailing directory separator
+        /// removed first. Example: "C:\a\bcd" has its last separator at 1-based position 5, so 8 - 5 = 3
         /// characters give "bcd". Paths of 3 characters or fewer, such as a bare drive root, are
         /// rejected with a message, return "", and stop a running compare.
         /// </summary>
@@ -393,8 +398,8 @@ namespace Unit1 {
                 Unit1_implementation______.Unit1_implementation______.MessageBox(Handle.ToInt32(), "Error file/folder name!", "Warning", 0);
                 if (Unit1_implementation______.Unit1_implementation______.mThreadOn) button2_Click(this, null);
             } else {
-                if (mStr[mStr.Length - 1] == '\\') mStr = PABCSystem.PABCSystem.LeftStr(mStr, mStr.Length - 1);
-                mR = PABCSystem.PABCSystem.RightStr(mStr, mStr.Length - PABCSystem.PABCSystem.LastPos("\\", mStr)).ToLower();
+                if (mStr[mStr.Length - 1] == System.IO.Path.DirectorySeparatorChar) mStr = PABCSystem.PABCSystem.LeftStr(mStr, mStr.Length - 1);
+                mR = PABCSystem.PABCSystem.RightStr(mStr, mStr.Length - PABCSystem.PABCSystem.LastPos(System.IO.Path.DirectorySeparatorChar.ToString(), mStr)).ToLower();
             }
             return mR;
         }
@@ -567,7 +572,7 @@ namespace Unit1 {
             // The progress percentage is cached files over mCountAllFiles, offset by 50 for
             // UpdateInterface. Example: 30 of 120 files gives 25, sent as the character with code
             // 75.
-            var mP = (char)(PABCSystem_implementation______.PABCSystem_implementation______.Round(Unit1_implementation______.Unit1_implementation______.mFilesList.Length * 100 / (double)Unit1_implementation______.Unit1_implementation______.mCountAllFiles) + 50);
+            var mP = (char)(PABCSystem.PABCSystem.Round(Unit1_implementation______.Unit1_implementation______.mFilesList.Length * 100 / (double)Unit1_implementation______.Unit1_implementation______.mCountAllFiles) + 50);
             UpdateInterface("" + mP.ToString() + "xxxxxxxxxxxxxxxx");
             return mR;
         }

@@ -1,0 +1,6 @@
+static class Program {
+    [System.STAThread]
+    static void Main() {
+        System.Windows.Forms.Application.Run(new Unit1.Form1());
+    }
+}
