@@ -265,9 +265,10 @@ namespace Unit1 {
         /// is indexed up to position 16, so shorter strings throw.
         /// </summary>
         internal void UpdateInterface(string mString) {
-            // The worker thread hands its updates to the form's thread and waits for them.
+            // The worker thread hands its updates to the form's thread and waits for them; one
+            // still queued when Stop has ended the worker is dropped.
             if (InvokeRequired) {
-                Invoke(new Action<string>(UpdateInterface), mString);
+                Invoke(new Action(() => { if (Unit1_implementation______.Unit1_implementation______.mThreadOn) UpdateInterface(mString); }));
                 return;
             }
             // Example: 37 percent arrives as the character with code 87, and 87 - 50 = 37.
