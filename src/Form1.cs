@@ -78,6 +78,9 @@ namespace Unit1 {
                     // restarts the progress count from zero.
                     Array.Resize(ref Unit1_implementation______.Unit1_implementation______.mFilesList, 0);
                     Unit1_implementation______.Unit1_implementation______.mThr = new System.Threading.Thread(GetHashesThread);
+                    // A background worker ends with the program when the window is closed, even
+                    // while paused.
+                    Unit1_implementation______.Unit1_implementation______.mThr.IsBackground = true;
                     Unit1_implementation______.Unit1_implementation______.mThr.Start();
                     Unit1_implementation______.Unit1_implementation______.mThreadOn = true;
                     Unit1_implementation______.Unit1_implementation______.mThreadSuspend = false;
@@ -135,10 +138,13 @@ namespace Unit1 {
                 for (int i = 0; i <= stop; i++) {
                     var mH = Unit1_implementation______.Unit1_implementation______.mMainList[mI].ddir[i];
                     try {
-                        // Deletes every listed duplicate recursively. Only IOException is caught
-                        // and reported. The selected folder itself is kept.
+                        // Deletes every listed duplicate recursively. IOException and
+                        // UnauthorizedAccessException are caught and reported. The selected folder
+                        // itself is kept.
                         if (System.IO.Directory.Exists(mH)) System.IO.Directory.Delete(mH, true);
                     } catch (System.IO.IOException) {
+                        mDDX = true;
+                    } catch (System.UnauthorizedAccessException) {
                         mDDX = true;
                     }
                 }
@@ -146,10 +152,10 @@ namespace Unit1 {
             UpdateInterface("xx1x0x1x0xxxxxxxx");
             if (mDDX) Unit1_implementation______.Unit1_implementation______.MessageBox(Handle.ToInt32(), "Double folder(s) are NOT available for deleting!", "Warning", 0); else {
                 string[] mArr = null;
-                // The kept folder and every entry whose path contains one of the handled paths,
-                // meaning the folder itself, its duplicates and anything nested inside them, lose
-                // their index and hash. That takes them out of the grid and out of the recount
-                // below.
+                // The kept folder and every entry whose path is one of the handled paths or lies
+                // inside one, meaning the folder itself, its duplicates and anything nested inside
+                // them, lose their index and hash. That takes them out of the grid and out of the
+                // recount below.
                 Unit1_implementation______.Unit1_implementation______.mMainList[mI].index = 0;
                 Unit1_implementation______.Unit1_implementation______.mMainList[mI].hash = "";
                 var mIMax = Unit1_implementation______.Unit1_implementation______.mMainList.Length - 1;
@@ -169,7 +175,7 @@ namespace Unit1 {
                             int stop4 = mJMax;
                             for (int j = 0; j <= stop4; j++) {
                                 if ((Unit1_implementation______.Unit1_implementation______.mMainList[i].index <= 0 ? 0 : 1 & 
-                                        (PABCSystem.PABCSystem.Pos(mArr[j], Unit1_implementation______.Unit1_implementation______.mMainList[i].fullpath, 1) > 0 ? 1 : 0)) != 0) {
+                                        (PABCSystem.PABCSystem.Pos(mArr[j] + System.IO.Path.DirectorySeparatorChar, Unit1_implementation______.Unit1_implementation______.mMainList[i].fullpath + System.IO.Path.DirectorySeparatorChar, 1) == 1 ? 1 : 0)) != 0) {
                                     Unit1_implementation______.Unit1_implementation______.mMainList[i].index = 0;
                                     Unit1_implementation______.Unit1_implementation______.mMainList[i].hash = "";
                                 }
@@ -266,9 +272,10 @@ namespace Unit1 {
         /// </summary>
         internal void UpdateInterface(string mString) {
             // The worker thread hands its updates to the form's thread and waits for them; one
-            // still queued when Stop has ended the worker is dropped.
+            // still queued when Stop has ended the worker, or sent after the window has closed,
+            // is dropped.
             if (InvokeRequired) {
-                Invoke(new Action(() => { if (Unit1_implementation______.Unit1_implementation______.mThreadOn) UpdateInterface(mString); }));
+                if (IsHandleCreated) Invoke(new Action(() => { if (Unit1_implementation______.Unit1_implementation______.mThreadOn) UpdateInterface(mString); }));
                 return;
             }
             // Example: 37 percent arrives as the character with code 87, and 87 - 50 = 37.
@@ -408,7 +415,7 @@ namespace Unit1 {
         /// <summary>
         /// Compares every pair of folders by content hash and, when mCheckNames is set, by
         /// lower-case folder name as well. Folders with an empty hash, which are folders with
-        /// nothing inside, never match. With mFirstCall it numbers each matching folder 1, 2, 3 in
+        /// nothing inside or with a file that can't be read, never match. With mFirstCall it numbers each matching folder 1, 2, 3 in
         /// list order and then builds its ddir and ddix lists of partners. Otherwise it only counts
         /// folders that still have a partner and leaves indexes alone. Either way the result is the
         /// number of folders that have at least one match, so two identical folders give 2.
@@ -547,8 +554,8 @@ namespace Unit1 {
                 }
             }
             var mHF = "";
-            // If the file cannot be opened or read, mHF stays "" and that empty hash is cached and
-            // returned like any other.
+            // If the file cannot be opened or read, mHF stays "" and that empty hash is cached for
+            // both variants, so GetHashFolder gives the folders that hold the file no hash.
             try {
                 var mFS = new System.IO.FileStream(mPath, System.IO.FileMode.Open, System.IO.FileAccess.Read);
                 var mCr = new System.Security.Cryptography.MD5CryptoServiceProvider();
@@ -567,7 +574,7 @@ namespace Unit1 {
             Array.Resize(ref Unit1_implementation______.Unit1_implementation______.mFilesList, Unit1_implementation______.Unit1_implementation______.mFilesList.Length + 1);
             Unit1_implementation______.Unit1_implementation______.mFilesList[Unit1_implementation______.Unit1_implementation______.mFilesList.Length - 1].fullpath = mPath;
             Unit1_implementation______.Unit1_implementation______.mFilesList[Unit1_implementation______.Unit1_implementation______.mFilesList.Length - 1].namefile = GetFileFolderName(mPath);
-            Unit1_implementation______.Unit1_implementation______.mFilesList[Unit1_implementation______.Unit1_implementation______.mFilesList.Length - 1].hashpath = GetMixHashes(PABCSystem.PABCSystem.Arr(mHF, Unit1_implementation______.Unit1_implementation______.mFilesList[Unit1_implementation______.Unit1_implementation______.mFilesList.Length - 1].namefile));
+            Unit1_implementation______.Unit1_implementation______.mFilesList[Unit1_implementation______.Unit1_implementation______.mFilesList.Length - 1].hashpath = mHF == "" ? "" : GetMixHashes(PABCSystem.PABCSystem.Arr(mHF, Unit1_implementation______.Unit1_implementation______.mFilesList[Unit1_implementation______.Unit1_implementation______.mFilesList.Length - 1].namefile));
             Unit1_implementation______.Unit1_implementation______.mFilesList[Unit1_implementation______.Unit1_implementation______.mFilesList.Length - 1].hashfile = mHF;
             if (Unit1_implementation______.Unit1_implementation______.mCheckNames) mR = Unit1_implementation______.Unit1_implementation______.mFilesList[Unit1_implementation______.Unit1_implementation______.mFilesList.Length - 1].hashpath; else mR = mHF;
             // The progress percentage is cached files over mCountAllFiles, offset by 50 for
@@ -580,9 +587,10 @@ namespace Unit1 {
         
         /// <summary>
         /// Hashes a folder as the mix of the hashes of all its subfolders, listed first, followed
-        /// by all its files at every depth. A folder with nothing in it hashes to "". A folder with
-        /// a single entry takes that entry's hash unchanged. Nested folders are hashed again on
-        /// every visit, but file results come from the mFilesList cache after the first read.
+        /// by all its files at every depth. A folder with nothing in it, or with a file that can't
+        /// be read, hashes to "". A folder with a single entry takes that entry's hash unchanged.
+        /// Nested folders are hashed again on every visit, but file results come from the
+        /// mFilesList cache after the first read.
         /// </summary>
         internal string GetHashFolder(string mPath) {
             var mR = "";
@@ -613,7 +621,7 @@ namespace Unit1 {
                     mArr[mF1C + mF2C - 1] = GetHashFile(mFI.ToString());
                 }
             }
-            if (mArr.Length == 0) mR = ""; else mR = GetMixHashes(mArr);
+            if (mArr.Length == 0 || Array.IndexOf(mArr, "", mF1C) >= 0) mR = ""; else mR = GetMixHashes(mArr);
             return mR;
         }
         

@@ -113,6 +113,13 @@ public class Form1Tests {
         Assert.Equal("Compare is finished, found 2 double folders!", f.toolStripStatusLabel1.Text);
         Assert.Equal(0, f.progressBar1.Value);
         f.Dispose();
+        // Files that can't be read give their folders no hash, so such folders never match.
+        main = Tree("G/a.txt=1", "G/b.txt=2", "H/a.txt=3", "H/b.txt=4");
+        var locks = Directory.GetFiles(main, "*", SearchOption.AllDirectories).Select(p => new FileStream(p, FileMode.Open, FileAccess.ReadWrite, FileShare.None)).ToArray();
+        f = Compared(main);
+        foreach (var l in locks) l.Close();
+        Assert.Empty(Rows(f.dataGridView1));
+        f.Dispose();
     }
 
     [Fact]
@@ -150,11 +157,15 @@ public class Form1Tests {
         Assert.Equal("Process paused...", f.toolStripStatusLabel1.Text);
         Pump(() => false, 300);
         Assert.True(U.mThreadOn);
+        Assert.True(U.mThr.IsBackground); // closing the window while paused ends the program
         f.button3_Click(f.button3, EventArgs.Empty);
         Assert.Equal("Process continued...", f.toolStripStatusLabel1.Text);
         Assert.True(Pump(() => !U.mThreadOn));
         Assert.Equal("Compare is finished, found 2 double folders!", f.toolStripStatusLabel1.Text);
-        f.Dispose();
+        // Closing the window during a compare lets the worker run out without touching it.
+        f.button2_Click(f.button2, EventArgs.Empty);
+        f.Close();
+        Assert.True(Pump(() => !U.mThreadOn));
     }
 
     [Fact]
@@ -200,7 +211,7 @@ public class Form1Tests {
 
     [Fact]
     public void DeleteRemovesThePartnersAndRecounts() {
-        var main = Tree(Pairs.Concat(new[] { "E/g.txt=e", "F/g.txt=e" }).ToArray());
+        var main = Tree(Pairs.Concat(new[] { "AE/g.txt=e", "F/g.txt=e" }).ToArray());
         var f = Compared(main);
         f.button5_Click(f.button5, EventArgs.Empty);
         Assert.True(Directory.Exists(Path.Combine(main, "B")));
@@ -208,7 +219,7 @@ public class Form1Tests {
         f.button5_Click(f.button5, EventArgs.Empty);
         Assert.False(Directory.Exists(Path.Combine(main, "B")));
         Assert.True(Directory.Exists(Path.Combine(main, "A")));
-        Assert.Equal(new[] { new object[] { 3, Path.Combine(main, "E") }, new object[] { 4, Path.Combine(main, "F") } }, Rows(f.dataGridView1));
+        Assert.Equal(new[] { new object[] { 2, Path.Combine(main, "AE") }, new object[] { 4, Path.Combine(main, "F") } }, Rows(f.dataGridView1));
         Assert.Equal("Compare is finished, found 2 double folders!", f.toolStripStatusLabel1.Text);
         f.Dispose();
     }
@@ -244,6 +255,8 @@ public class Form1Tests {
         Assert.Equal(Md5("x"), f.GetHashFile(file));
         U.mCheckNames = true;
         Assert.Equal(Md5(Md5("x") + "f.txt"), f.GetHashFile(file));
+        var locked = Path.Combine(Tree("e/g.txt=z"), "e", "g.txt");
+        using (new FileStream(locked, FileMode.Open, FileAccess.ReadWrite, FileShare.None)) Assert.Equal("", f.GetHashFile(locked));
         f.Dispose();
     }
 
