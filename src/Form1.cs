@@ -395,9 +395,9 @@ namespace Unit1 {
         
         /// <summary>
         /// Returns the last path segment in lower case, with one trailing directory separator
-        /// removed first. Example: "C:\a\bcd" has its last separator at 1-based position 5, so 8 - 5 = 3
-        /// characters give "bcd". Paths of 3 characters or fewer, such as a bare drive root, are
-        /// rejected with a message, return "", and stop a running compare.
+        /// removed first. Example: "C:\a\bcd" has its last separator at 1-based position 5, so
+        /// 8 - 5 = 3 characters give "bcd". Paths of 3 characters or fewer, such as a bare drive
+        /// root, are rejected with a message, return "", and stop a running compare.
         /// </summary>
         internal string GetFileFolderName(string mStr) {
             var mR = "";
@@ -415,10 +415,11 @@ namespace Unit1 {
         /// <summary>
         /// Compares every pair of folders by content hash and, when mCheckNames is set, by
         /// lower-case folder name as well. Folders with an empty hash, which are folders with
-        /// nothing inside or with a file that can't be read, never match. With mFirstCall it numbers each matching folder 1, 2, 3 in
-        /// list order and then builds its ddir and ddix lists of partners. Otherwise it only counts
-        /// folders that still have a partner and leaves indexes alone. Either way the result is the
-        /// number of folders that have at least one match, so two identical folders give 2.
+        /// nothing inside or with a file that can't be read, never match. With mFirstCall it
+        /// numbers each matching folder 1, 2, 3 in list order and then builds its ddir and ddix
+        /// lists of partners. Otherwise it only counts folders that still have a partner and leaves
+        /// indexes alone. Either way the result is the number of folders that have at least one
+        /// match, so two identical folders give 2.
         /// </summary>
         internal int SortingFolders(bool mFirstCall) {
             var mExit = true;

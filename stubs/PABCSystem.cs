@@ -77,20 +77,10 @@ namespace PABCSystem {
             return s.Substring(s.Length - n);
         }
 
-        // code is 0 when s is a whole number, else the 1-based position of the first bad character.
+        // code is 0 when s is a whole number and value takes it; else code is not 0.
         public static void Val(string s, ref int value, ref int code) {
-            if (int.TryParse(s, System.Globalization.NumberStyles.AllowLeadingSign, System.Globalization.CultureInfo.InvariantCulture, out var v)) {
-                value = v;
-                code = 0;
-                return;
-            }
-            code = s.Length + 1;
-            for (var i = 0; i < s.Length; i++) {
-                if (!char.IsDigit(s[i]) && !(i == 0 && (s[i] == '-' || s[i] == '+'))) {
-                    code = i + 1;
-                    break;
-                }
-            }
+            code = int.TryParse(s, System.Globalization.NumberStyles.AllowLeadingSign, System.Globalization.CultureInfo.InvariantCulture, out var v) ? 0 : 1;
+            if (code == 0) value = v;
         }
 
         public static T[] Arr<T>(params T[] a) {
