@@ -35,15 +35,15 @@ namespace Unit1 {
         }
         internal void button1_Click(System.Object sender, System.EventArgs e) {
             folderBrowserDialog1.ShowDialog();
-            Unit1_implementation______.Unit1_implementation______.mMainPatch = folderBrowserDialog1.SelectedPath;
-            if (Unit1_implementation______.Unit1_implementation______.mMainPatch != "") {
+            Unit1_implementation______.Unit1_implementation______.mMainPath = folderBrowserDialog1.SelectedPath;
+            if (Unit1_implementation______.Unit1_implementation______.mMainPath != "") {
                 // Counts only files below the top level, since only subfolders are fingerprinted.
                 // This total is the denominator for the progress bar in GetHashFile.
                 Unit1_implementation______.Unit1_implementation______.mCountAllFiles = 
-                    PABCSystem.PABCSystem.EnumerateAllFiles(Unit1_implementation______.Unit1_implementation______.mMainPatch, "*.*").Count() - 
-                    PABCSystem.PABCSystem.EnumerateFiles(Unit1_implementation______.Unit1_implementation______.mMainPatch, "*.*").Count();
+                    PABCSystem.PABCSystem.EnumerateAllFiles(Unit1_implementation______.Unit1_implementation______.mMainPath, "*.*").Count() - 
+                    PABCSystem.PABCSystem.EnumerateFiles(Unit1_implementation______.Unit1_implementation______.mMainPath, "*.*").Count();
                 
-                Unit1_implementation______.Unit1_implementation______.mFoldersList = PABCSystem.PABCSystem.EnumerateAllDirectories(Unit1_implementation______.Unit1_implementation______.mMainPatch);
+                Unit1_implementation______.Unit1_implementation______.mFoldersList = PABCSystem.PABCSystem.EnumerateAllDirectories(Unit1_implementation______.Unit1_implementation______.mMainPath);
                 
                 Unit1_implementation______.Unit1_implementation______.mNameStatusLabel = 
                     "Found " + 
@@ -58,7 +58,7 @@ namespace Unit1 {
         }
         
         internal void button2_Click(System.Object sender, System.EventArgs e) {
-            if (Unit1_implementation______.Unit1_implementation______.mMainPatch != "") {
+            if (Unit1_implementation______.Unit1_implementation______.mMainPath != "") {
                 // button2 acts as a toggle. While the worker runs it aborts it, otherwise it
                 // starts a new one.
                 if (Unit1_implementation______.Unit1_implementation______.mThreadOn) {
@@ -280,7 +280,7 @@ namespace Unit1 {
             }
             // Example: 37 percent arrives as the character with code 87, and 87 - 50 = 37.
             if (mString[0] != 'x') progressBar1.Value = PABCSystem.PABCSystem.Ord(mString[0]) - 50;
-            if (mString[1] == '1') textBox1.Text = Unit1_implementation______.Unit1_implementation______.mMainPatch;
+            if (mString[1] == '1') textBox1.Text = Unit1_implementation______.Unit1_implementation______.mMainPath;
             if (mString[2] == '1') dataGridView1.Rows.Clear();
             if (mString[3] == '1') {
                 var stop = Unit1_implementation______.Unit1_implementation______.mMainList.Length - 1;

@@ -1,7 +1,7 @@
 namespace Unit1_implementation______ {
     // The unit's global state, shared by the form and the worker thread.
     public static class Unit1_implementation______ {
-        public static string mMainPatch = "";
+        public static string mMainPath = "";
         public static int mCountAllFiles;
         public static System.Collections.Generic.IEnumerable<string> mFoldersList;
         public static string mNameStatusLabel = "";
