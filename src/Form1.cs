@@ -35,56 +35,56 @@ namespace Unit1 {
         }
         internal void button1_Click(System.Object sender, System.EventArgs e) {
             folderBrowserDialog1.ShowDialog();
-            Unit1_implementation______.Unit1_implementation______.mMainPath = folderBrowserDialog1.SelectedPath;
-            if (Unit1_implementation______.Unit1_implementation______.mMainPath != "") {
+            Globals.mMainPath = folderBrowserDialog1.SelectedPath;
+            if (Globals.mMainPath != "") {
                 // Counts only files below the top level, since only subfolders are fingerprinted.
                 // This total is the denominator for the progress bar in GetHashFile.
-                Unit1_implementation______.Unit1_implementation______.mCountAllFiles = 
-                    PABCSystem.PABCSystem.EnumerateAllFiles(Unit1_implementation______.Unit1_implementation______.mMainPath, "*.*").Count() - 
-                    PABCSystem.PABCSystem.EnumerateFiles(Unit1_implementation______.Unit1_implementation______.mMainPath, "*.*").Count();
+                Globals.mCountAllFiles = 
+                    PABCSystem.PABCSystem.EnumerateAllFiles(Globals.mMainPath, "*.*").Count() - 
+                    PABCSystem.PABCSystem.EnumerateFiles(Globals.mMainPath, "*.*").Count();
                 
-                Unit1_implementation______.Unit1_implementation______.mFoldersList = PABCSystem.PABCSystem.EnumerateAllDirectories(Unit1_implementation______.Unit1_implementation______.mMainPath);
+                Globals.mFoldersList = PABCSystem.PABCSystem.EnumerateAllDirectories(Globals.mMainPath);
                 
-                Unit1_implementation______.Unit1_implementation______.mNameStatusLabel = 
+                Globals.mNameStatusLabel = 
                     "Found " + 
-                    Unit1_implementation______.Unit1_implementation______.mFoldersList.Count().ToString() + 
+                    Globals.mFoldersList.Count().ToString() + 
                     " folder(s) and " + 
-                    Unit1_implementation______.Unit1_implementation______.mCountAllFiles.ToString() + 
+                    Globals.mCountAllFiles.ToString() + 
                     " file(s)";
                 // Ord of the comparison is 1 only when there are at least two folders, and that
                 // digit lands at position 11, which enables Start Compare.
-                UpdateInterface("x11x0x1x0xx" + PABCSystem.PABCSystem.Ord((Unit1_implementation______.Unit1_implementation______.mFoldersList.Count() > 1)).ToString() + "x0001");
+                UpdateInterface("x11x0x1x0xx" + PABCSystem.PABCSystem.Ord((Globals.mFoldersList.Count() > 1)).ToString() + "x0001");
             }
         }
         
         internal void button2_Click(System.Object sender, System.EventArgs e) {
-            if (Unit1_implementation______.Unit1_implementation______.mMainPath != "") {
+            if (Globals.mMainPath != "") {
                 // button2 acts as a toggle. While the worker runs it aborts it, otherwise it
                 // starts a new one.
-                if (Unit1_implementation______.Unit1_implementation______.mThreadOn) {
+                if (Globals.mThreadOn) {
                     // A suspended thread is resumed before Abort, because aborting a suspended
                     // thread raises ThreadStateException.
-                    if (Unit1_implementation______.Unit1_implementation______.mThreadSuspend) Unit1_implementation______.Unit1_implementation______.mThr.Resume();
-                    Unit1_implementation______.Unit1_implementation______.mThr.Abort();
+                    if (Globals.mThreadSuspend) Globals.mThr.Resume();
+                    Globals.mThr.Abort();
                     // Join waits until the worker has actually ended before the flags are reset
                     // and the interface is restored.
-                    Unit1_implementation______.Unit1_implementation______.mThr.Join();
-                    Unit1_implementation______.Unit1_implementation______.mThreadOn = false;
-                    Unit1_implementation______.Unit1_implementation______.mThreadSuspend = false;
-                    Unit1_implementation______.Unit1_implementation______.mNameStatusLabel = "Process aborted!";
+                    Globals.mThr.Join();
+                    Globals.mThreadOn = false;
+                    Globals.mThreadSuspend = false;
+                    Globals.mNameStatusLabel = "Process aborted!";
                     UpdateInterface("" + PABCSystem.PABCSystem.Chr(50).ToString() + "xxxxxxxxx1x10001");
                 } else {
                     // Emptying the file cache makes a new run read every file from disk again and
                     // restarts the progress count from zero.
-                    Array.Resize(ref Unit1_implementation______.Unit1_implementation______.mFilesList, 0);
-                    Unit1_implementation______.Unit1_implementation______.mThr = new System.Threading.Thread(GetHashesThread);
+                    Array.Resize(ref Globals.mFilesList, 0);
+                    Globals.mThr = new System.Threading.Thread(GetHashesThread);
                     // A background worker ends with the program when the window is closed, even
                     // while paused.
-                    Unit1_implementation______.Unit1_implementation______.mThr.IsBackground = true;
-                    Unit1_implementation______.Unit1_implementation______.mThr.Start();
-                    Unit1_implementation______.Unit1_implementation______.mThreadOn = true;
-                    Unit1_implementation______.Unit1_implementation______.mThreadSuspend = false;
-                    Unit1_implementation______.Unit1_implementation______.mNameStatusLabel = "Processed...";
+                    Globals.mThr.IsBackground = true;
+                    Globals.mThr.Start();
+                    Globals.mThreadOn = true;
+                    Globals.mThreadSuspend = false;
+                    Globals.mNameStatusLabel = "Processed...";
                     UpdateInterface("xx1x0x1x0x0x01001");
                 }
             }
@@ -93,15 +93,15 @@ namespace Unit1 {
         internal void button3_Click(System.Object sender, System.EventArgs e) {
             // The worker is resumed only when it is both running and suspended; every other case
             // suspends it.
-            if (((Unit1_implementation______.Unit1_implementation______.mThreadOn ? true : false) & 
-                    (Unit1_implementation______.Unit1_implementation______.mThreadSuspend ? true : false))) {
-                Unit1_implementation______.Unit1_implementation______.mThreadSuspend = false;
+            if (((Globals.mThreadOn ? true : false) & 
+                    (Globals.mThreadSuspend ? true : false))) {
+                Globals.mThreadSuspend = false;
                 toolStripStatusLabel1.Text = "Process continued...";
-                Unit1_implementation______.Unit1_implementation______.mThr.Resume();
+                Globals.mThr.Resume();
             } else {
-                Unit1_implementation______.Unit1_implementation______.mThreadSuspend = true;
+                Globals.mThreadSuspend = true;
                 toolStripStatusLabel1.Text = "Process paused...";
-                Unit1_implementation______.Unit1_implementation______.mThr.Suspend();
+                Globals.mThr.Suspend();
             }
         }
         
@@ -115,11 +115,11 @@ namespace Unit1 {
             PABCSystem.PABCSystem.AssignFile(mFile, mFilename);
             PABCSystem.PABCSystem.Rewrite(mFile);
             {
-                int stop = Unit1_implementation______.Unit1_implementation______.mMainList.Length - 1;
+                int stop = Globals.mMainList.Length - 1;
                 for (int i = 0; i <= stop; i++) {
                     // Only folders that belong to a duplicate group are written.
-                    if (Unit1_implementation______.Unit1_implementation______.mMainList[i].index > 0) {
-                        PABCSystem.PABCSystem.Writeln(mFile, Unit1_implementation______.Unit1_implementation______.mMainList[i].hash + " - " + Unit1_implementation______.Unit1_implementation______.mMainList[i].fullpath);
+                    if (Globals.mMainList[i].index > 0) {
+                        PABCSystem.PABCSystem.Writeln(mFile, Globals.mMainList[i].hash + " - " + Globals.mMainList[i].fullpath);
                     }
                 }
             }
@@ -129,14 +129,14 @@ namespace Unit1 {
         
         internal void button5_Click(System.Object sender, System.EventArgs e) {
             // Nothing happens unless a folder with a nonzero index is selected.
-            if (((Unit1_implementation______.Unit1_implementation______.mSelectDD4Delete == -1 ? true : false) || 
-                    (Unit1_implementation______.Unit1_implementation______.mMainList[Unit1_implementation______.Unit1_implementation______.mSelectDD4Delete].index == 0 ? true : false))) return;
-            var mI = Unit1_implementation______.Unit1_implementation______.mSelectDD4Delete;
+            if (((Globals.mSelectDD4Delete == -1 ? true : false) || 
+                    (Globals.mMainList[Globals.mSelectDD4Delete].index == 0 ? true : false))) return;
+            var mI = Globals.mSelectDD4Delete;
             var mDDX = false;
             {
-                int stop = Unit1_implementation______.Unit1_implementation______.mMainList[mI].ddir.Length - 1;
+                int stop = Globals.mMainList[mI].ddir.Length - 1;
                 for (int i = 0; i <= stop; i++) {
-                    var mH = Unit1_implementation______.Unit1_implementation______.mMainList[mI].ddir[i];
+                    var mH = Globals.mMainList[mI].ddir[i];
                     try {
                         // Deletes every listed duplicate recursively. IOException and
                         // UnauthorizedAccessException are caught and reported. The selected folder
@@ -150,22 +150,22 @@ namespace Unit1 {
                 }
             }
             UpdateInterface("xx1x0x1x0xxxxxxxx");
-            if (mDDX) Unit1_implementation______.Unit1_implementation______.MessageBox(Handle.ToInt32(), "Double folder(s) are NOT available for deleting!", "Warning", 0); else {
+            if (mDDX) Globals.MessageBox(Handle.ToInt32(), "Double folder(s) are NOT available for deleting!", "Warning", 0); else {
                 string[] mArr = null;
                 // The kept folder and every entry whose path is one of the handled paths or lies
                 // inside one, meaning the folder itself, its duplicates and anything nested inside
                 // them, lose their index and hash. That takes them out of the grid and out of the
                 // recount below.
-                Unit1_implementation______.Unit1_implementation______.mMainList[mI].index = 0;
-                Unit1_implementation______.Unit1_implementation______.mMainList[mI].hash = "";
-                var mIMax = Unit1_implementation______.Unit1_implementation______.mMainList.Length - 1;
-                var mJMax = Unit1_implementation______.Unit1_implementation______.mMainList[mI].ddir.Length;
+                Globals.mMainList[mI].index = 0;
+                Globals.mMainList[mI].hash = "";
+                var mIMax = Globals.mMainList.Length - 1;
+                var mJMax = Globals.mMainList[mI].ddir.Length;
                 Array.Resize(ref mArr, mJMax + 1);
-                mArr[0] = Unit1_implementation______.Unit1_implementation______.mMainList[mI].fullpath;
+                mArr[0] = Globals.mMainList[mI].fullpath;
                 {
                     int stop3 = mJMax;
                     for (int j = 1; j <= stop3; j++) {
-                        mArr[j] = Unit1_implementation______.Unit1_implementation______.mMainList[mI].ddir[j - 1];
+                        mArr[j] = Globals.mMainList[mI].ddir[j - 1];
                     }
                 }
                 {
@@ -174,10 +174,10 @@ namespace Unit1 {
                         {
                             int stop4 = mJMax;
                             for (int j = 0; j <= stop4; j++) {
-                                if ((Unit1_implementation______.Unit1_implementation______.mMainList[i].index <= 0 ? 0 : 1 & 
-                                        (PABCSystem.PABCSystem.Pos(mArr[j] + System.IO.Path.DirectorySeparatorChar, Unit1_implementation______.Unit1_implementation______.mMainList[i].fullpath + System.IO.Path.DirectorySeparatorChar, 1) == 1 ? 1 : 0)) != 0) {
-                                    Unit1_implementation______.Unit1_implementation______.mMainList[i].index = 0;
-                                    Unit1_implementation______.Unit1_implementation______.mMainList[i].hash = "";
+                                if ((Globals.mMainList[i].index <= 0 ? 0 : 1 & 
+                                        (PABCSystem.PABCSystem.Pos(mArr[j] + System.IO.Path.DirectorySeparatorChar, Globals.mMainList[i].fullpath + System.IO.Path.DirectorySeparatorChar, 1) == 1 ? 1 : 0)) != 0) {
+                                    Globals.mMainList[i].index = 0;
+                                    Globals.mMainList[i].hash = "";
                                 }
                             }
                         }
@@ -187,17 +187,17 @@ namespace Unit1 {
                 // indexes and partner lists.
                 var mGF = SortingFolders(false);
                 var mS = "0";
-                Unit1_implementation______.Unit1_implementation______.mNameStatusLabel = "Compare is finished, ";
-                if (mGF == 0) Unit1_implementation______.Unit1_implementation______.mNameStatusLabel += "double folders not found!"; else {
+                Globals.mNameStatusLabel = "Compare is finished, ";
+                if (mGF == 0) Globals.mNameStatusLabel += "double folders not found!"; else {
                     mS = "1";
-                    Unit1_implementation______.Unit1_implementation______.mNameStatusLabel = Unit1_implementation______.Unit1_implementation______.mNameStatusLabel + "found " + mGF.ToString() + " double folders!";
+                    Globals.mNameStatusLabel = Globals.mNameStatusLabel + "found " + mGF.ToString() + " double folders!";
                 }
                 UpdateInterface("xx1" + mS + mS + mS + "1x0xxxxx" + mS + "01");
             }
         }
         
         internal void checkBox1_CheckedChanged(System.Object sender, System.EventArgs e) {
-            Unit1_implementation______.Unit1_implementation______.mCheckNames = checkBox1.Checked;
+            Globals.mCheckNames = checkBox1.Checked;
         }
         
         internal void dataGridView1_KeyUp(System.Object sender, System.Windows.Forms.KeyEventArgs e) {
@@ -234,30 +234,30 @@ namespace Unit1 {
         /// update is done.
         /// </summary>
         internal void GetHashesThread() {
-            Unit1_implementation______.Unit1_implementation______.mThreadOn = true;
+            Globals.mThreadOn = true;
             var mT = -1;
             // mMainList is sized to the folder count before the loop because mT indexes it
             // directly.
-            Array.Resize(ref Unit1_implementation______.Unit1_implementation______.mMainList, Unit1_implementation______.Unit1_implementation______.mFoldersList.Count());
-            System.Collections.Generic.IEnumerable<string> mF = Unit1_implementation______.Unit1_implementation______.mFoldersList;
+            Array.Resize(ref Globals.mMainList, Globals.mFoldersList.Count());
+            System.Collections.Generic.IEnumerable<string> mF = Globals.mFoldersList;
             foreach (var mH in mF) {
                 mT += 1;
-                Unit1_implementation______.Unit1_implementation______.mMainList[mT].index = 0;
-                Unit1_implementation______.Unit1_implementation______.mMainList[mT].fullpath = mH.ToString();
-                Unit1_implementation______.Unit1_implementation______.mMainList[mT].namefolder = GetFileFolderName(mH.ToString());
-                Unit1_implementation______.Unit1_implementation______.mMainList[mT].hash = GetHashFolder(mH.ToString());
+                Globals.mMainList[mT].index = 0;
+                Globals.mMainList[mT].fullpath = mH.ToString();
+                Globals.mMainList[mT].namefolder = GetFileFolderName(mH.ToString());
+                Globals.mMainList[mT].hash = GetHashFolder(mH.ToString());
             }
             var mGF = SortingFolders(true);
             var mS = "0";
-            Unit1_implementation______.Unit1_implementation______.mNameStatusLabel = "Compare is finished, ";
-            if (mGF == 0) Unit1_implementation______.Unit1_implementation______.mNameStatusLabel += "double folders not found!"; else {
+            Globals.mNameStatusLabel = "Compare is finished, ";
+            if (mGF == 0) Globals.mNameStatusLabel += "double folders not found!"; else {
                 mS = "1";
-                Unit1_implementation______.Unit1_implementation______.mNameStatusLabel = Unit1_implementation______.Unit1_implementation______.mNameStatusLabel + "found " + mGF.ToString() + " double folders!";
+                Globals.mNameStatusLabel = Globals.mNameStatusLabel + "found " + mGF.ToString() + " double folders!";
             }
             // Chr(50) resets the progress bar to 0, and mS enables the grid, export and delete
             // controls only when duplicates were found.
             UpdateInterface("" + PABCSystem.PABCSystem.Chr(50).ToString() + "x1" + mS + mS + mS + "1x0x1110" + mS + "01");
-            Unit1_implementation______.Unit1_implementation______.mThreadOn = false;
+            Globals.mThreadOn = false;
         }
         
         /// <summary>
@@ -275,17 +275,17 @@ namespace Unit1 {
             // still queued when Stop has ended the worker, or sent after the window has closed,
             // is dropped.
             if (InvokeRequired) {
-                if (IsHandleCreated) Invoke(new Action(() => { if (Unit1_implementation______.Unit1_implementation______.mThreadOn) UpdateInterface(mString); }));
+                if (IsHandleCreated) Invoke(new Action(() => { if (Globals.mThreadOn) UpdateInterface(mString); }));
                 return;
             }
             // Example: 37 percent arrives as the character with code 87, and 87 - 50 = 37.
             if (mString[0] != 'x') progressBar1.Value = PABCSystem.PABCSystem.Ord(mString[0]) - 50;
-            if (mString[1] == '1') textBox1.Text = Unit1_implementation______.Unit1_implementation______.mMainPath;
+            if (mString[1] == '1') textBox1.Text = Globals.mMainPath;
             if (mString[2] == '1') dataGridView1.Rows.Clear();
             if (mString[3] == '1') {
-                var stop = Unit1_implementation______.Unit1_implementation______.mMainList.Length - 1;
+                var stop = Globals.mMainList.Length - 1;
                 for (var i = 0; i <= stop; i++) {
-                    if (Unit1_implementation______.Unit1_implementation______.mMainList[i].index > 0) dataGridView1.Rows.Add(Unit1_implementation______.Unit1_implementation______.mMainList[i].index, Unit1_implementation______.Unit1_implementation______.mMainList[i].fullpath);
+                    if (Globals.mMainList[i].index > 0) dataGridView1.Rows.Add(Globals.mMainList[i].index, Globals.mMainList[i].fullpath);
                 }
             }
             switch (mString[4]) {
@@ -303,26 +303,26 @@ namespace Unit1 {
             if (mString[7] == '1') {
                 var mX = 0;
                 var mLZ = 0;
-                Unit1_implementation______.Unit1_implementation______.mSelectDD4Delete = -1;
+                Globals.mSelectDD4Delete = -1;
                 PABCSystem.PABCSystem.Val(dataGridView1.CurrentRow.Cells[0].Value.ToString(), ref mX, ref mLZ);
                 if ((mLZ == 0 & mX > 0 ? 1 : 0) != 0) {
                     {
-                        int stop = Unit1_implementation______.Unit1_implementation______.mMainList.Length - 1;
+                        int stop = Globals.mMainList.Length - 1;
                         for (int i = 0; i <= stop; i++) {
                             // Takes the first folder carrying that index; its ddir and ddix arrays
                             // were filled in SortingFolders and list every other folder with the
                             // same hash.
-                            if (Unit1_implementation______.Unit1_implementation______.mMainList[i].index == mX) {
-                                Unit1_implementation______.Unit1_implementation______.mSelectDD4Delete = i;
+                            if (Globals.mMainList[i].index == mX) {
+                                Globals.mSelectDD4Delete = i;
                                 break;
                             }
                         }
                     }
                     dataGridView2.Rows.Clear();
-                    if (Unit1_implementation______.Unit1_implementation______.mMainList[Unit1_implementation______.Unit1_implementation______.mSelectDD4Delete].ddir.Length > 0) {
-                        int stop = Unit1_implementation______.Unit1_implementation______.mMainList[Unit1_implementation______.Unit1_implementation______.mSelectDD4Delete].ddir.Length - 1;
+                    if (Globals.mMainList[Globals.mSelectDD4Delete].ddir.Length > 0) {
+                        int stop = Globals.mMainList[Globals.mSelectDD4Delete].ddir.Length - 1;
                         for (int i = 0; i <= stop; i++) {
-                            dataGridView2.Rows.Add(Unit1_implementation______.Unit1_implementation______.mMainList[Unit1_implementation______.Unit1_implementation______.mSelectDD4Delete].ddix[i], Unit1_implementation______.Unit1_implementation______.mMainList[Unit1_implementation______.Unit1_implementation______.mSelectDD4Delete].ddir[i]);
+                            dataGridView2.Rows.Add(Globals.mMainList[Globals.mSelectDD4Delete].ddix[i], Globals.mMainList[Globals.mSelectDD4Delete].ddir[i]);
                         }
                         // Recursive call that only enables the duplicates grid, clears its
                         // selection and enables the delete button; position 7 is 'x' here, so it
@@ -390,7 +390,7 @@ namespace Unit1 {
                     button5.Enabled = true;
                     break;
             }
-            if (mString[16] == '1') toolStripStatusLabel1.Text = Unit1_implementation______.Unit1_implementation______.mNameStatusLabel;
+            if (mString[16] == '1') toolStripStatusLabel1.Text = Globals.mNameStatusLabel;
         }
         
         /// <summary>
@@ -403,8 +403,8 @@ namespace Unit1 {
             var mR = "";
             mR = "";
             if (!(mStr.Length > 3)) {
-                Unit1_implementation______.Unit1_implementation______.MessageBox(Handle.ToInt32(), "Error file/folder name!", "Warning", 0);
-                if (Unit1_implementation______.Unit1_implementation______.mThreadOn) button2_Click(this, null);
+                Globals.MessageBox(Handle.ToInt32(), "Error file/folder name!", "Warning", 0);
+                if (Globals.mThreadOn) button2_Click(this, null);
             } else {
                 if (mStr[mStr.Length - 1] == System.IO.Path.DirectorySeparatorChar) mStr = PABCSystem.PABCSystem.LeftStr(mStr, mStr.Length - 1);
                 mR = PABCSystem.PABCSystem.RightStr(mStr, mStr.Length - PABCSystem.PABCSystem.LastPos(System.IO.Path.DirectorySeparatorChar.ToString(), mStr)).ToLower();
@@ -423,7 +423,7 @@ namespace Unit1 {
         /// </summary>
         internal int SortingFolders(bool mFirstCall) {
             var mExit = true;
-            var mMaxIndex = Unit1_implementation______.Unit1_implementation______.mMainList.Length - 1;
+            var mMaxIndex = Globals.mMainList.Length - 1;
             var mD = 0;
             {
                 int stop2 = mMaxIndex;
@@ -435,22 +435,22 @@ namespace Unit1 {
                             var mB = true;
                             // mExit is never set to false, so its terms in these conditions are
                             // always true.
-                            if (((Unit1_implementation______.Unit1_implementation______.mCheckNames ? true : false) & 
+                            if (((Globals.mCheckNames ? true : false) & 
                                     (mExit ? true : false) & 
-                                    Unit1_implementation______.Unit1_implementation______.mMainList[i].namefolder != Unit1_implementation______.Unit1_implementation______.mMainList[j].namefolder)) mB = false;
+                                    Globals.mMainList[i].namefolder != Globals.mMainList[j].namefolder)) mB = false;
                             if (((i != j ? true : false) & 
                                     (mExit ? true : false) & 
                                     (mB ? true : false) & 
                                     (mExit ? true : false) & 
-                                    Unit1_implementation______.Unit1_implementation______.mMainList[i].hash != "" & 
+                                    Globals.mMainList[i].hash != "" & 
                                     (mExit ? true : false) & 
-                                    Unit1_implementation______.Unit1_implementation______.mMainList[i].hash == Unit1_implementation______.Unit1_implementation______.mMainList[j].hash)) {
+                                    Globals.mMainList[i].hash == Globals.mMainList[j].hash)) {
                                 // Each folder gets an index once, on its first match, so the
                                 // numbering follows the order of mFoldersList.
                                 if (mFirstCall) {
-                                    if (Unit1_implementation______.Unit1_implementation______.mMainList[i].index == 0) {
+                                    if (Globals.mMainList[i].index == 0) {
                                         mD = mD + 1;
-                                        Unit1_implementation______.Unit1_implementation______.mMainList[i].index = mD;
+                                        Globals.mMainList[i].index = mD;
                                     }
                                 } else mSame = true;
                             }
@@ -469,28 +469,28 @@ namespace Unit1 {
                     for (int i = 0; i <= stop2; i++) {
                         // The lists are emptied first so that a repeated call does not append to
                         // old partners.
-                        Array.Resize(ref Unit1_implementation______.Unit1_implementation______.mMainList[i].ddir, 0);
-                        Array.Resize(ref Unit1_implementation______.Unit1_implementation______.mMainList[i].ddix, 0);
+                        Array.Resize(ref Globals.mMainList[i].ddir, 0);
+                        Array.Resize(ref Globals.mMainList[i].ddix, 0);
                         var mDD = 0;
                         {
                             int stop = mMaxIndex;
                             for (int j = 0; j <= stop; j++) {
                                 var mB = true;
-                                if (((Unit1_implementation______.Unit1_implementation______.mCheckNames ? true : false) & 
+                                if (((Globals.mCheckNames ? true : false) & 
                                         (mExit ? true : false) & 
-                                        Unit1_implementation______.Unit1_implementation______.mMainList[i].namefolder != Unit1_implementation______.Unit1_implementation______.mMainList[j].namefolder)) mB = false;
+                                        Globals.mMainList[i].namefolder != Globals.mMainList[j].namefolder)) mB = false;
                                 if (((i != j ? true : false) & 
                                         (mExit ? true : false) & 
                                         (mB ? true : false) & 
                                         (mExit ? true : false) & 
-                                        Unit1_implementation______.Unit1_implementation______.mMainList[i].hash != "" & 
+                                        Globals.mMainList[i].hash != "" & 
                                         (mExit ? true : false) & 
-                                        Unit1_implementation______.Unit1_implementation______.mMainList[i].hash == Unit1_implementation______.Unit1_implementation______.mMainList[j].hash)) {
+                                        Globals.mMainList[i].hash == Globals.mMainList[j].hash)) {
                                     mDD = mDD + 1;
-                                    Array.Resize(ref Unit1_implementation______.Unit1_implementation______.mMainList[i].ddir, mDD);
-                                    Unit1_implementation______.Unit1_implementation______.mMainList[i].ddir[mDD - 1] = Unit1_implementation______.Unit1_implementation______.mMainList[j].fullpath;
-                                    Array.Resize(ref Unit1_implementation______.Unit1_implementation______.mMainList[i].ddix, mDD);
-                                    Unit1_implementation______.Unit1_implementation______.mMainList[i].ddix[mDD - 1] = Unit1_implementation______.Unit1_implementation______.mMainList[j].index;
+                                    Array.Resize(ref Globals.mMainList[i].ddir, mDD);
+                                    Globals.mMainList[i].ddir[mDD - 1] = Globals.mMainList[j].fullpath;
+                                    Array.Resize(ref Globals.mMainList[i].ddix, mDD);
+                                    Globals.mMainList[i].ddix[mDD - 1] = Globals.mMainList[j].index;
                                 }
                             }
                         }
@@ -545,11 +545,11 @@ namespace Unit1 {
         /// </summary>
         internal string GetHashFile(string mPath) {
             var mR = "";
-            if (Unit1_implementation______.Unit1_implementation______.mFilesList.Length > 0) {
-                System.Collections.Generic.IEnumerable<Unit1_implementation______.mObjectData> mF = Unit1_implementation______.Unit1_implementation______.mFilesList;
+            if (Globals.mFilesList.Length > 0) {
+                System.Collections.Generic.IEnumerable<mObjectData> mF = Globals.mFilesList;
                 foreach (var mO in mF) {
                     if (mO.fullpath == mPath) {
-                        if (Unit1_implementation______.Unit1_implementation______.mCheckNames) mR = mO.hashpath; else mR = mO.hashfile;
+                        if (Globals.mCheckNames) mR = mO.hashpath; else mR = mO.hashfile;
                         return mR;
                     }
                 }
@@ -572,16 +572,16 @@ namespace Unit1 {
                 mHF = mSB.ToString();
             } catch (System.Exception) {
             }
-            Array.Resize(ref Unit1_implementation______.Unit1_implementation______.mFilesList, Unit1_implementation______.Unit1_implementation______.mFilesList.Length + 1);
-            Unit1_implementation______.Unit1_implementation______.mFilesList[Unit1_implementation______.Unit1_implementation______.mFilesList.Length - 1].fullpath = mPath;
-            Unit1_implementation______.Unit1_implementation______.mFilesList[Unit1_implementation______.Unit1_implementation______.mFilesList.Length - 1].namefile = GetFileFolderName(mPath);
-            Unit1_implementation______.Unit1_implementation______.mFilesList[Unit1_implementation______.Unit1_implementation______.mFilesList.Length - 1].hashpath = mHF == "" ? "" : GetMixHashes(PABCSystem.PABCSystem.Arr(mHF, Unit1_implementation______.Unit1_implementation______.mFilesList[Unit1_implementation______.Unit1_implementation______.mFilesList.Length - 1].namefile));
-            Unit1_implementation______.Unit1_implementation______.mFilesList[Unit1_implementation______.Unit1_implementation______.mFilesList.Length - 1].hashfile = mHF;
-            if (Unit1_implementation______.Unit1_implementation______.mCheckNames) mR = Unit1_implementation______.Unit1_implementation______.mFilesList[Unit1_implementation______.Unit1_implementation______.mFilesList.Length - 1].hashpath; else mR = mHF;
+            Array.Resize(ref Globals.mFilesList, Globals.mFilesList.Length + 1);
+            Globals.mFilesList[Globals.mFilesList.Length - 1].fullpath = mPath;
+            Globals.mFilesList[Globals.mFilesList.Length - 1].namefile = GetFileFolderName(mPath);
+            Globals.mFilesList[Globals.mFilesList.Length - 1].hashpath = mHF == "" ? "" : GetMixHashes(PABCSystem.PABCSystem.Arr(mHF, Globals.mFilesList[Globals.mFilesList.Length - 1].namefile));
+            Globals.mFilesList[Globals.mFilesList.Length - 1].hashfile = mHF;
+            if (Globals.mCheckNames) mR = Globals.mFilesList[Globals.mFilesList.Length - 1].hashpath; else mR = mHF;
             // The progress percentage is cached files over mCountAllFiles, offset by 50 for
             // UpdateInterface. Example: 30 of 120 files gives 25, sent as the character with code
             // 75.
-            var mP = (char)(PABCSystem.PABCSystem.Round(Unit1_implementation______.Unit1_implementation______.mFilesList.Length * 100 / (double)Unit1_implementation______.Unit1_implementation______.mCountAllFiles) + 50);
+            var mP = (char)(PABCSystem.PABCSystem.Round(Globals.mFilesList.Length * 100 / (double)Globals.mCountAllFiles) + 50);
             UpdateInterface("" + mP.ToString() + "xxxxxxxxxxxxxxxx");
             return mR;
         }

@@ -3,7 +3,7 @@ using System.IO;
 using System.Linq;
 using System.Windows.Forms;
 using Xunit;
-using U = Unit1_implementation______.Unit1_implementation______;
+using U = Unit1.Globals;
 
 // One class, so that xunit runs the tests one after another: the unit's state is static.
 public class Form1Tests {
@@ -247,7 +247,7 @@ public class Form1Tests {
     public void HashFileIsCachedByPathAndMixesTheNameWhenAsked() {
         var f = new Unit1.Form1();
         var file = Path.Combine(Tree("d/F.TXT=x"), "d", "F.TXT");
-        U.mFilesList = new Unit1_implementation______.mObjectData[0];
+        U.mFilesList = new Unit1.mObjectData[0];
         U.mCountAllFiles = 2;
         Assert.Equal(Md5("x"), f.GetHashFile(file));
         Assert.Equal(50, f.progressBar1.Value);
@@ -263,7 +263,7 @@ public class Form1Tests {
     [Fact]
     public void SortingFoldersSkipsEmptyFoldersAndTheRecountKeepsIndexes() {
         var f = new Unit1.Form1();
-        U.mMainList = new[] { "", "", "h", "h" }.Select((h, i) => new Unit1_implementation______.mFolderData { fullpath = "p" + i, hash = h }).ToArray();
+        U.mMainList = new[] { "", "", "h", "h" }.Select((h, i) => new Unit1.mFolderData { fullpath = "p" + i, hash = h }).ToArray();
         Assert.Equal(2, f.SortingFolders(true));
         Assert.Equal(new[] { 0, 0, 1, 2 }, U.mMainList.Select(m => m.index));
         Assert.Equal(new[] { "p3" }, U.mMainList[2].ddir);

@@ -1,6 +1,6 @@
-namespace Unit1_implementation______ {
+namespace Unit1 {
     // The unit's global state, shared by the form and the worker thread.
-    public static class Unit1_implementation______ {
+    public static class Globals {
         public static string mMainPath = "";
         public static int mCountAllFiles;
         public static System.Collections.Generic.IEnumerable<string> mFoldersList;
