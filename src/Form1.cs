@@ -53,7 +53,7 @@ namespace Unit1 {
                     " file(s)";
                 // Ord of the comparison is 1 only when there are at least two folders, and that
                 // digit lands at position 11, which enables Start Compare.
-                UpdateInterface("x11x0x1x0xx" + PABCSystem.PABCSystem.Ord((Globals.mFoldersList.Count() > 1)).ToString() + "x0001");
+                UpdateInterface("x11x0x1x0xx" + PABCSystem.PABCSystem.Ord(Globals.mFoldersList.Count() > 1).ToString() + "x0001");
             }
         }
         
@@ -93,8 +93,7 @@ namespace Unit1 {
         internal void button3_Click(System.Object sender, System.EventArgs e) {
             // The worker is resumed only when it is both running and suspended; every other case
             // suspends it.
-            if (((Globals.mThreadOn ? true : false) & 
-                    (Globals.mThreadSuspend ? true : false))) {
+            if (Globals.mThreadOn & Globals.mThreadSuspend) {
                 Globals.mThreadSuspend = false;
                 toolStripStatusLabel1.Text = "Process continued...";
                 Globals.mThr.Resume();
@@ -129,8 +128,7 @@ namespace Unit1 {
         
         internal void button5_Click(System.Object sender, System.EventArgs e) {
             // Nothing happens unless a folder with a nonzero index is selected.
-            if (((Globals.mSelectDD4Delete == -1 ? true : false) || 
-                    (Globals.mMainList[Globals.mSelectDD4Delete].index == 0 ? true : false))) return;
+            if (Globals.mSelectDD4Delete == -1 || Globals.mMainList[Globals.mSelectDD4Delete].index == 0) return;
             var mI = Globals.mSelectDD4Delete;
             var mDDX = false;
             {
@@ -174,8 +172,8 @@ namespace Unit1 {
                         {
                             int stop4 = mJMax;
                             for (int j = 0; j <= stop4; j++) {
-                                if ((Globals.mMainList[i].index <= 0 ? 0 : 1 & 
-                                        (PABCSystem.PABCSystem.Pos(mArr[j] + System.IO.Path.DirectorySeparatorChar, Globals.mMainList[i].fullpath + System.IO.Path.DirectorySeparatorChar, 1) == 1 ? 1 : 0)) != 0) {
+                                if (Globals.mMainList[i].index > 0 && 
+                                        PABCSystem.PABCSystem.Pos(mArr[j] + System.IO.Path.DirectorySeparatorChar, Globals.mMainList[i].fullpath + System.IO.Path.DirectorySeparatorChar, 1) == 1) {
                                     Globals.mMainList[i].index = 0;
                                     Globals.mMainList[i].hash = "";
                                 }
@@ -305,7 +303,7 @@ namespace Unit1 {
                 var mLZ = 0;
                 Globals.mSelectDD4Delete = -1;
                 PABCSystem.PABCSystem.Val(dataGridView1.CurrentRow.Cells[0].Value.ToString(), ref mX, ref mLZ);
-                if ((mLZ == 0 & mX > 0 ? 1 : 0) != 0) {
+                if (mLZ == 0 & mX > 0) {
                     {
                         int stop = Globals.mMainList.Length - 1;
                         for (int i = 0; i <= stop; i++) {
@@ -422,7 +420,6 @@ namespace Unit1 {
         /// match, so two identical folders give 2.
         /// </summary>
         internal int SortingFolders(bool mFirstCall) {
-            var mExit = true;
             var mMaxIndex = Globals.mMainList.Length - 1;
             var mD = 0;
             {
@@ -433,18 +430,9 @@ namespace Unit1 {
                         int stop = mMaxIndex;
                         for (int j = 0; j <= stop; j++) {
                             var mB = true;
-                            // mExit is never set to false, so its terms in these conditions are
-                            // always true.
-                            if (((Globals.mCheckNames ? true : false) & 
-                                    (mExit ? true : false) & 
-                                    Globals.mMainList[i].namefolder != Globals.mMainList[j].namefolder)) mB = false;
-                            if (((i != j ? true : false) & 
-                                    (mExit ? true : false) & 
-                                    (mB ? true : false) & 
-                                    (mExit ? true : false) & 
-                                    Globals.mMainList[i].hash != "" & 
-                                    (mExit ? true : false) & 
-                                    Globals.mMainList[i].hash == Globals.mMainList[j].hash)) {
+                            if (Globals.mCheckNames & Globals.mMainList[i].namefolder != Globals.mMainList[j].namefolder) mB = false;
+                            if (i != j & mB & Globals.mMainList[i].hash != "" & 
+                                    Globals.mMainList[i].hash == Globals.mMainList[j].hash) {
                                 // Each folder gets an index once, on its first match, so the
                                 // numbering follows the order of mFoldersList.
                                 if (mFirstCall) {
@@ -456,9 +444,7 @@ namespace Unit1 {
                             }
                         }
                     }
-                    if (((!mFirstCall ? true : false) & 
-                            (mExit ? true : false) & 
-                            (mSame ? true : false))) mD = mD + 1;
+                    if (!mFirstCall & mSame) mD = mD + 1;
                 }
             }
             // The partner lists are built only after every index exists, because ddix copies the
@@ -476,16 +462,9 @@ namespace Unit1 {
                             int stop = mMaxIndex;
                             for (int j = 0; j <= stop; j++) {
                                 var mB = true;
-                                if (((Globals.mCheckNames ? true : false) & 
-                                        (mExit ? true : false) & 
-                                        Globals.mMainList[i].namefolder != Globals.mMainList[j].namefolder)) mB = false;
-                                if (((i != j ? true : false) & 
-                                        (mExit ? true : false) & 
-                                        (mB ? true : false) & 
-                                        (mExit ? true : false) & 
-                                        Globals.mMainList[i].hash != "" & 
-                                        (mExit ? true : false) & 
-                                        Globals.mMainList[i].hash == Globals.mMainList[j].hash)) {
+                                if (Globals.mCheckNames & Globals.mMainList[i].namefolder != Globals.mMainList[j].namefolder) mB = false;
+                                if (i != j & mB & Globals.mMainList[i].hash != "" & 
+                                        Globals.mMainList[i].hash == Globals.mMainList[j].hash) {
                                     mDD = mDD + 1;
                                     Array.Resize(ref Globals.mMainList[i].ddir, mDD);
                                     Globals.mMainList[i].ddir[mDD - 1] = Globals.mMainList[j].fullpath;
@@ -634,11 +613,11 @@ namespace Unit1 {
             button4 = new System.Windows.Forms.Button();
             button5 = new System.Windows.Forms.Button();
             dataGridView1 = new System.Windows.Forms.DataGridView();
-            Column1 = (new System.Windows.Forms.DataGridViewTextBoxColumn());
-            Column2 = (new System.Windows.Forms.DataGridViewTextBoxColumn());
+            Column1 = new System.Windows.Forms.DataGridViewTextBoxColumn();
+            Column2 = new System.Windows.Forms.DataGridViewTextBoxColumn();
             dataGridView2 = new System.Windows.Forms.DataGridView();
-            Column3 = (new System.Windows.Forms.DataGridViewTextBoxColumn());
-            Column4 = (new System.Windows.Forms.DataGridViewTextBoxColumn());
+            Column3 = new System.Windows.Forms.DataGridViewTextBoxColumn();
+            Column4 = new System.Windows.Forms.DataGridViewTextBoxColumn();
             progressBar1 = new System.Windows.Forms.ProgressBar();
             statusStrip1 = new System.Windows.Forms.StatusStrip();
             toolStripStatusLabel1 = new System.Windows.Forms.ToolStripStatusLabel();
