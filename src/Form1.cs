@@ -237,13 +237,12 @@ namespace Unit1 {
             // mMainList is sized to the folder count before the loop because mT indexes it
             // directly.
             Array.Resize(ref Globals.mMainList, Globals.mFoldersList.Count());
-            System.Collections.Generic.IEnumerable<string> mF = Globals.mFoldersList;
-            foreach (var mH in mF) {
+            foreach (var mH in Globals.mFoldersList) {
                 mT += 1;
                 Globals.mMainList[mT].index = 0;
-                Globals.mMainList[mT].fullpath = mH.ToString();
-                Globals.mMainList[mT].namefolder = GetFileFolderName(mH.ToString());
-                Globals.mMainList[mT].hash = GetHashFolder(mH.ToString());
+                Globals.mMainList[mT].fullpath = mH;
+                Globals.mMainList[mT].namefolder = GetFileFolderName(mH);
+                Globals.mMainList[mT].hash = GetHashFolder(mH);
             }
             var mGF = SortingFolders(true);
             var mS = "0";
@@ -399,7 +398,6 @@ namespace Unit1 {
         /// </summary>
         internal string GetFileFolderName(string mStr) {
             var mR = "";
-            mR = "";
             if (!(mStr.Length > 3)) {
                 Globals.MessageBox(Handle.ToInt32(), "Error file/folder name!", "Warning", 0);
                 if (Globals.mThreadOn) button2_Click(this, null);
@@ -525,8 +523,7 @@ namespace Unit1 {
         internal string GetHashFile(string mPath) {
             var mR = "";
             if (Globals.mFilesList.Length > 0) {
-                System.Collections.Generic.IEnumerable<mObjectData> mF = Globals.mFilesList;
-                foreach (var mO in mF) {
+                foreach (var mO in Globals.mFilesList) {
                     if (mO.fullpath == mPath) {
                         if (Globals.mCheckNames) mR = mO.hashpath; else mR = mO.hashfile;
                         return mR;
@@ -583,22 +580,16 @@ namespace Unit1 {
             Array.Resize(ref mArr, mF1.Count() + mF2.Count());
             var mF1C = 0;
             if (mF1.Count() > 0) {
-                System.Collections.Generic.IEnumerable<string> mF = mF1;
-                var mFI = "";
-                foreach (var mFI_ip_for in mF) {
-                    mFI = mFI_ip_for;
+                foreach (var mFI in mF1) {
                     mF1C += 1;
-                    mArr[mF1C - 1] = GetHashFolder(mFI.ToString());
+                    mArr[mF1C - 1] = GetHashFolder(mFI);
                 }
             }
             var mF2C = 0;
             if (mF2.Count() > 0) {
-                System.Collections.Generic.IEnumerable<string> mF = mF2;
-                var mFI = "";
-                foreach (var mFI_ip_for in mF) {
-                    mFI = mFI_ip_for;
+                foreach (var mFI in mF2) {
                     mF2C += 1;
-                    mArr[mF1C + mF2C - 1] = GetHashFile(mFI.ToString());
+                    mArr[mF1C + mF2C - 1] = GetHashFile(mFI);
                 }
             }
             if (mArr.Length == 0 || Array.IndexOf(mArr, "", mF1C) >= 0) mR = ""; else mR = GetMixHashes(mArr);
