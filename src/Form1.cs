@@ -28,7 +28,7 @@ namespace Unit1 {
         internal void Form1_SizeChanged(System.Object sender, System.EventArgs e) {
             // Splits the extra width between the two grids. At the minimum width of 800 each grid
             // is 376 wide, and at 1000 each is 100 + 376 = 476.
-            var mWidth = PABCSystem.PABCSystem.Round((Size.Width - 800) / 2.0) + 376;
+            var mWidth = PABCSystem.PABCSystem.Round((Size.Width - MinimumSize.Width) / 2.0) + 376;
             var mHeight = Size.Height - 170;
             dataGridView1.Size = new System.Drawing.Size(mWidth, mHeight);
             dataGridView2.Size = new System.Drawing.Size(mWidth, mHeight);
